@@ -49,6 +49,15 @@ namespace Hexement
         }
 
         /// <summary>
+        /// Copies the emitter, so that the copy keeps a position of its own. The copy shares the
+        /// random sequence.
+        /// </summary>
+        public Emitter Clone()
+        {
+            return (Emitter)MemberwiseClone();
+        }
+
+        /// <summary>
         /// Selects a random direction with in the cone facing direction with angle halfAngle.
         /// </summary>
         /// <param name="direction"></param>

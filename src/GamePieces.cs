@@ -2558,11 +2558,10 @@ namespace Hexement
             //global value used for saving CPU on rotations
             Matrix GlobRotationMat = Matrix.CreateFromYawPitchRoll(Ter_rotation.Y, Ter_rotation.X, Ter_rotation.Z);
             //Find the instanced pieces to draw
-            TerrainHexagon Hexagon;
             for (int i = 0; i < width; i++)
                 for (int j = 0; j < length; j++)
                 {
-                    Hexagon = Pieces[i, j];
+                    TerrainHexagon Hexagon = Pieces[i, j];
                     //Check if it's null or has no piece in it to draw
                     if (Hexagon != null && (int)Hexagon.Type != 0 && Hexagon.Active)
                     {

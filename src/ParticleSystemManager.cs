@@ -93,7 +93,9 @@ namespace Hexement
         {
             // SetProcessorAffinity exists only on the Xbox 360 build of XNA. Index 3 pins the
             // worker to that hardware thread.
+#if XBOX
             System.Threading.Thread.CurrentThread.SetProcessorAffinity(new int[] { 3 });
+#endif
 
             IsDead = false;
 
@@ -203,7 +205,7 @@ namespace Hexement
         public void SetupShaderEffects(GraphicsDevice graphics, ContentManager content, Matrix View, Matrix Projection, Vector3 effectLightDirection, float effectAmbientLightValue)
         {
             // Point Sprites
-            effect = content.Load<Effect>(@"Psys\pointsprites");
+            effect = content.Load<Effect>(@"PSys\pointsprites");
             effect.Parameters["xView"].SetValue(View);
 
             effect.Parameters["xProjection"].SetValue(Projection);
