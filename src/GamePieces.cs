@@ -740,12 +740,11 @@ namespace Hexement
                 newshape = FallingComponent.ComponentShape.Ring;
 
             TerrainHexagon[] Hexagons = GenerateShape(newshape, fallingPiece.FallingPieceType, fallingPiece.FallingPieceBaseX, fallingPiece.FallingPieceBaseY, fallingPiece.FallingPieceRotation, null, fallingPiece.FallingPieceDistance);
-            HighlightBelow(false);
-            // A shape change that would leave the hexagon or hit terrain is dropped silently. The
-            // highlight was already cleared, so HighlightBelow(true) is not reached and the old
-            // footprint stays unhighlighted.
+            // A shape change that would leave the hexagon or hit terrain is dropped silently, and
+            // the old footprint stays highlighted.
             if (TestHexagons(Hexagons, fallingPiece.FallingPieceDistance) > 0)
                 return; //fail if hitting a terrain
+            HighlightBelow(false);
             fallingPiece.FallingHexagons = Hexagons;
             fallingPiece.FallingPieceShape = newshape;
             HighlightBelow(true);
@@ -2785,6 +2784,7 @@ namespace Hexement
                         BracketTest[0] = BracketMatrix[2];
                     if (Tilt_Vector.X < 0 && Tilt_Vector.Y > 0)
                         BracketTest[0] = BracketMatrix[3];
+                    Bracket.DrawInstances(BracketTest, cameraViewMatrix, cameraProjectionMatrix, 0.75f, Vector3.One);
 
                     if (TiltMagnitude > Max_Tilt_Magnitude / 2)
                     {

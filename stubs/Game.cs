@@ -79,8 +79,8 @@ namespace Microsoft.Xna.Framework
 
     public class Game : IDisposable
     {
-        /// <summary>The fixed step of the game time: 1/60 s.</summary>
-        static readonly TimeSpan Step = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
+        /// <summary>The fixed step of the game time: 1/60 s, rounded up to whole ticks as in XNA.</summary>
+        static readonly TimeSpan Step = TimeSpan.FromTicks(166667);
         bool exitRequested;
 
         public Game()

@@ -12,6 +12,8 @@ namespace Microsoft.Xna.Framework
         public static float ToRadians(float degrees) { return degrees * Pi / 180f; }
 
         public static float Lerp(float value1, float value2, float amount) { return value1 + (value2 - value1) * amount; }
+
+        public static float Clamp(float value, float min, float max) { return Math.Min(Math.Max(value, min), max); }
     }
 
     public struct Vector2
