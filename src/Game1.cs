@@ -86,7 +86,7 @@ namespace Hexement
         bool title = true;
         bool Playing;
         GameMode mode;
-        GamePieces[] boards = new GamePieces[0];
+        internal GamePieces[] boards = new GamePieces[0];
         /// <summary>
         /// Each board's index into the levels of GameSettings.
         /// </summary>
@@ -97,7 +97,7 @@ namespace Hexement
         /// shots[i] is the cannon shot falling on boards[i], onto the cell shotTargets[i].
         /// </summary>
         GameObject[] shots;
-        TerrainHexagon[] shotTargets;
+        internal TerrainHexagon[] shotTargets;
 
         /// <summary>
         /// The saved scenario that the builder or game came from, or -1 for a new one.

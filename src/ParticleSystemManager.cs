@@ -80,9 +80,11 @@ namespace Hexement
                 // Allow it to be reused when update releases it
                 gT = gameTime;
             }
-            // The worker clears IsDead when it begins, so only the first frame reaches this start.
+            // IsDead is cleared before the worker begins, so only the first frame reaches this
+            // start, however soon the next frame comes.
             if (IsDead)
             {
+                IsDead = false;
                 UpdateThread.Start();
             }
 

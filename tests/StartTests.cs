@@ -12,7 +12,7 @@ namespace Hexement.Tests
         [Fact]
         public void TitleThenMainMenuWhereTheSelectionMovesAndExitEndsTheRun()
         {
-            string output = GameRunner.Run(GameRunner.Concat(GameRunner.ToMainMenu(), new[] { "Down", "", "Up", "", "Up", "", "A" }, GameRunner.Idle(30)));
+            string output = GameRunner.Run("Start", "_70", "Down", "Up", "Up", "A", "_30");
 
             Assert.StartsWith("cue 00_05_dark_ambiant\nframe 0\n  text \"Press Start to begin!\"", output);
             Assert.Contains("frame 1\n  text \"Single Player\" at (536, 282) {R:255 G:255 B:0 A:255}", output);
@@ -21,12 +21,13 @@ namespace Hexement.Tests
             // Up from the first entry wraps to Exit, the last entry; A on it ends the run at once.
             Assert.Contains("text \"Exit\" at (608, 506) {R:255 G:255 B:0 A:255}", output);
             Assert.EndsWith("cue Menu_Select\n", output);
+            Assert.DoesNotContain("frame 80", output);
         }
 
         [Fact]
         public void SecondPadPressingStartBecomesTheFirstPlayer()
         {
-            string output = GameRunner.Run("2:Start", "", "Down");
+            string output = GameRunner.Run("2:Start", "Down");
             Assert.Equal(PlayerIndex.Two, Game1.FirstPlayer);
             Assert.Equal(PlayerIndex.One, Game1.SecondPlayer);
             Assert.Contains("text \"Single Player\"", output);
