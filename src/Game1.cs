@@ -100,7 +100,8 @@ namespace Hexement
         internal TerrainHexagon[] shotTargets;
 
         /// <summary>
-        /// The saved scenario that the builder or game came from, or -1 for a new one.
+        /// The number of the saved scenario that the builder works on, or of the one that the game
+        /// was saved as; -1 before either is saved.
         /// </summary>
         int scenarioNumber = -1;
         List<TerrainSave> scenarios = new List<TerrainSave>();
@@ -185,6 +186,9 @@ namespace Hexement
         void StartGame(GameMode gameMode, int level, TerrainSave terrain)
         {
             mode = gameMode;
+            // A game saved as a scenario is a new one; the builder keeps the scenario it works on.
+            if (mode != GameMode.Builder)
+                scenarioNumber = -1;
             levels = new int[] { level, level };
             boards = new GamePieces[mode == GameMode.Multi ? 2 : 1];
             boards[0] = NewBoard(Player1, FirstPlayer, level);
@@ -600,10 +604,7 @@ namespace Hexement
                     if (selection == menu.Options.Length - 1)
                         Exit();
                     else if (selection == 0)
-                    {
-                        scenarioNumber = -1;
                         StartGame(GameMode.Single, 0, null);
-                    }
                     else if (selection == 1)
                         StartGame(GameMode.Multi, 0, null);
                     else if (selection == 2)

@@ -21,12 +21,10 @@ namespace Microsoft.Xna.Framework.Content
     {
         Dictionary<string, object> loaded = new Dictionary<string, object>();
 
-        public ContentManager(IServiceProvider serviceProvider) : this(serviceProvider, "") { }
-
-        public ContentManager(IServiceProvider serviceProvider, string rootDirectory)
+        public ContentManager(IServiceProvider serviceProvider)
         {
             ServiceProvider = serviceProvider;
-            RootDirectory = rootDirectory;
+            RootDirectory = "";
         }
 
         public IServiceProvider ServiceProvider { get; private set; }

@@ -136,8 +136,6 @@ namespace Microsoft.Xna.Framework.Graphics
             return "(" + x.ToString(CultureInfo.InvariantCulture) + ", " + y.ToString(CultureInfo.InvariantCulture) + ")";
         }
 
-        public void Begin() { }
-
         public void Begin(SpriteBlendMode blendMode, SpriteSortMode sortMode, SaveStateMode stateMode) { }
 
         public void Draw(Texture2D texture, Rectangle destinationRectangle, Color color)

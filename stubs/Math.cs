@@ -30,8 +30,6 @@ namespace Microsoft.Xna.Framework
         public static Vector2 operator -(Vector2 a) { return new Vector2(-a.X, -a.Y); }
         public static Vector2 operator *(Vector2 a, float s) { return new Vector2(a.X * s, a.Y * s); }
         public static Vector2 operator /(Vector2 a, float s) { return new Vector2(a.X / s, a.Y / s); }
-
-        public override string ToString() { return "{X:" + X + " Y:" + Y + "}"; }
     }
 
     public struct Vector3
@@ -48,8 +46,6 @@ namespace Microsoft.Xna.Framework
         internal N.Vector3 ToNumerics() { return new N.Vector3(X, Y, Z); }
         internal static Vector3 From(N.Vector3 v) { return new Vector3(v.X, v.Y, v.Z); }
 
-        public float Length() { return ToNumerics().Length(); }
-
         public void Normalize() { this = From(N.Vector3.Normalize(ToNumerics())); }
 
         public static Vector3 Lerp(Vector3 value1, Vector3 value2, float amount) { return From(N.Vector3.Lerp(value1.ToNumerics(), value2.ToNumerics(), amount)); }
@@ -61,13 +57,10 @@ namespace Microsoft.Xna.Framework
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.X + b.X, a.Y + b.Y, a.Z + b.Z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.X - b.X, a.Y - b.Y, a.Z - b.Z); }
         public static Vector3 operator *(Vector3 a, float s) { return new Vector3(a.X * s, a.Y * s, a.Z * s); }
-        public static Vector3 operator *(Vector3 a, Vector3 b) { return new Vector3(a.X * b.X, a.Y * b.Y, a.Z * b.Z); }
         public static bool operator ==(Vector3 a, Vector3 b) { return a.X == b.X && a.Y == b.Y && a.Z == b.Z; }
         public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
         public override bool Equals(object obj) { return obj is Vector3 && (Vector3)obj == this; }
         public override int GetHashCode() { return ToNumerics().GetHashCode(); }
-
-        public override string ToString() { return "{X:" + X + " Y:" + Y + " Z:" + Z + "}"; }
     }
 
     public struct Quaternion

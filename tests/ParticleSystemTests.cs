@@ -11,7 +11,7 @@ namespace Hexement.Tests
 
         static ParticleSystem Splash()
         {
-            return new ContentManager(new GameServiceContainer(), "Content").Load<ParticleSystem>("PSys\\splashSystem");
+            return new ContentManager(new GameServiceContainer()) { RootDirectory = "Content" }.Load<ParticleSystem>("PSys\\splashSystem");
         }
 
         [Fact]
@@ -51,7 +51,7 @@ namespace Hexement.Tests
         [Fact]
         public void LoopingSystemKeepsEmittingUntilItsLoopEnds()
         {
-            ParticleSystem system = new ContentManager(new GameServiceContainer(), "Content").Load<ParticleSystem>("PSys\\fireSystem_loop").Clone();
+            ParticleSystem system = new ContentManager(new GameServiceContainer()) { RootDirectory = "Content" }.Load<ParticleSystem>("PSys\\fireSystem_loop").Clone();
             for (int i = 0; i < 100; i++)
                 system.Update(Frame);
             Assert.True(system.IsAlive);

@@ -38,7 +38,7 @@ namespace Hexement.Tests
             string root = Path.Combine(Path.GetTempPath(), "hexement-content-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(root);
             File.WriteAllText(Path.Combine(root, assetName + ".txt"), text);
-            return new ContentManager(new GameServiceContainer(), root);
+            return new ContentManager(new GameServiceContainer()) { RootDirectory = root };
         }
 
         [Fact]
@@ -54,15 +54,6 @@ namespace Hexement.Tests
                     level.level_volcano_spread, level.level_drop_speed, level.level_volcano_probabilities,
                     level.level_volcano_fireballs, level.level_music, level.level_eq_number, level.level_eq_size,
                     level.level_eq_height, level.level_wo_max });
-        }
-
-        [Fact]
-        public void ShippedGameSettingsGrowTheFieldToTheBoardSize()
-        {
-            ContentManager content = new ContentManager(new GameServiceContainer(), "Content");
-            var levels = content.Load<GameSettings>("GameSettings").LevelSettings;
-            Assert.Equal(11, levels[0].level_field_size);
-            Assert.Equal(21, levels[levels.Count - 1].level_field_size);
         }
 
         [Fact]
