@@ -81,10 +81,10 @@ namespace Hexement
         Model cannonModel;
 
         /// <summary>
-        /// True while the title waits for Start; Playing while the boards run, not paused.
+        /// True while the title waits for Start; playing while the boards run, not paused.
         /// </summary>
         bool title = true;
-        bool Playing;
+        bool playing;
         GameMode mode;
         internal GamePieces[] boards = new GamePieces[0];
         /// <summary>
@@ -199,7 +199,7 @@ namespace Hexement
             shots = new GameObject[2];
             shotTargets = new TerrainHexagon[2];
             playTime = TimeSpan.Zero;
-            Playing = true;
+            playing = true;
         }
 
         /// <summary>
@@ -207,7 +207,7 @@ namespace Hexement
         /// </summary>
         void EndGame(Menu.Menus next)
         {
-            Playing = false;
+            playing = false;
             AudioPlayer.StopOverflow();
             AudioPlayer.StopOverflowWarning();
             menu.CurrentMenu = next;
@@ -349,7 +349,7 @@ namespace Hexement
                     menu.Options = menu.MainOptions;
                 }
             }
-            else if (Playing)
+            else if (playing)
             {
                 UpdateGame(gameTime);
             }
@@ -366,7 +366,7 @@ namespace Hexement
         {
             if (Player1.Start(true) || mode == GameMode.Multi && Player2.Start(true))
             {
-                Playing = false;
+                playing = false;
                 menu.CurrentMenu = mode == GameMode.Builder ? Menu.Menus.ScenarioPause : mode == GameMode.Multi ? Menu.Menus.MultiPause : Menu.Menus.Pause;
                 return;
             }
@@ -519,7 +519,7 @@ namespace Hexement
             spriteFactory.ClearImages();
             spriteFactory.ClearText();
 
-            if (Playing)
+            if (playing)
             {
                 Viewport full = GraphicsDevice.Viewport;
                 for (int i = 0; i < boards.Length; i++)
@@ -631,7 +631,7 @@ namespace Hexement
                 case Menu.Menus.MultiPause:
                     string entry = menu.Options[selection];
                     if (entry == "Resume")
-                        Playing = true;
+                        playing = true;
                     else if (entry == "Restart")
                         StartGame(mode, 0, null);
                     else if (entry == "Save Game as Scenario")
@@ -660,7 +660,7 @@ namespace Hexement
 
                 case Menu.Menus.ScenarioPause:
                     if (selection == 0)
-                        Playing = true;
+                        playing = true;
                     else if (selection == 1)
                         SaveScenario();
                     else if (selection == 2)
@@ -703,7 +703,7 @@ namespace Hexement
                 case Menu.Menus.Pause:
                 case Menu.Menus.MultiPause:
                 case Menu.Menus.ScenarioPause:
-                    Playing = true;
+                    playing = true;
                     break;
             }
         }
