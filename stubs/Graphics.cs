@@ -38,16 +38,7 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public struct VertexElement
     {
-        public VertexElement(short stream, short offset, VertexElementFormat elementFormat, VertexElementMethod elementMethod, VertexElementUsage elementUsage, byte usageIndex)
-        {
-            Offset = offset;
-            VertexElementFormat = elementFormat;
-            VertexElementUsage = elementUsage;
-        }
-
-        public short Offset { get; private set; }
-        public VertexElementFormat VertexElementFormat { get; private set; }
-        public VertexElementUsage VertexElementUsage { get; private set; }
+        public VertexElement(short stream, short offset, VertexElementFormat elementFormat, VertexElementMethod elementMethod, VertexElementUsage elementUsage, byte usageIndex) { }
     }
 
     public class VertexDeclaration
@@ -165,10 +156,11 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class EffectParameter
     {
-        public string Name { get; internal set; }
-        public object Value { get; private set; }
+        object value;
 
-        public void SetValue(object value) { Value = value; }
+        public string Name { get; internal set; }
+
+        public void SetValue(object value) { this.value = value; }
     }
 
     public class EffectParameterCollection
@@ -226,9 +218,8 @@ namespace Microsoft.Xna.Framework.Graphics
         public Matrix Projection { get; set; }
         public Vector3 DiffuseColor { get; set; }
         public bool PreferPerPixelLighting { get; set; }
-        public bool LightingEnabled { get; set; }
 
-        public void EnableDefaultLighting() { LightingEnabled = true; }
+        public void EnableDefaultLighting() { }
     }
 
     public class ModelBone

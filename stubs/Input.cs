@@ -21,7 +21,9 @@ namespace Microsoft.Xna.Framework.Input
     {
         internal Buttons Held;
 
-        ButtonState Of(Buttons button) { return (Held & button) != 0 ? ButtonState.Pressed : ButtonState.Released; }
+        internal static ButtonState Of(Buttons held, Buttons button) { return (held & button) != 0 ? ButtonState.Pressed : ButtonState.Released; }
+
+        ButtonState Of(Buttons button) { return Of(Held, button); }
 
         public ButtonState A { get { return Of(Buttons.A); } }
         public ButtonState B { get { return Of(Buttons.B); } }
@@ -39,7 +41,7 @@ namespace Microsoft.Xna.Framework.Input
     {
         internal Buttons Held;
 
-        ButtonState Of(Buttons button) { return (Held & button) != 0 ? ButtonState.Pressed : ButtonState.Released; }
+        ButtonState Of(Buttons button) { return GamePadButtons.Of(Held, button); }
 
         public ButtonState Up { get { return Of(Buttons.DPadUp); } }
         public ButtonState Down { get { return Of(Buttons.DPadDown); } }
