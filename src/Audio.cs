@@ -150,6 +150,7 @@ namespace Hexement
                 }
                 BackgroundMusic = MusicsoundBank.GetCue(BGCueNames[BG]);
                 BackgroundMusic.Play();
+                SetMusicVol();
             }
         }
 
@@ -195,10 +196,12 @@ namespace Hexement
         {
             if (curr_music != music)
             {
-                // The old music cue is not stopped here, and it only changes when the name differs
+                // The old music cue is stopped first, and it only changes when the name differs
                 // from the last one requested.
+                BackgroundMusic.Stop(AudioStopOptions.Immediate);
                 BackgroundMusic = MusicsoundBank.GetCue(music);
                 BackgroundMusic.Play();
+                SetMusicVol();
                 curr_music = music;
             }
         }

@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Microsoft.Xna.Framework.Audio;
 using Xunit;
 
 namespace Hexement.Tests
@@ -24,6 +27,36 @@ namespace Hexement.Tests
             output = GameRunner.Run(new[] { "Start", "_70", "Up", "Up", "Up", "A" }.Concat(Enumerable.Repeat("Left", 16)).ToArray());
             Assert.Contains("text \"Music: 0%\"", GameRunner.LastFrame(output));
             Assert.Equal(0, Game1.AudioPlayer.MusicVolume);
+        }
+
+        static Cue Music()
+        {
+            return (Cue)typeof(Audio).GetField("BackgroundMusic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game1.AudioPlayer);
+        }
+
+        static float MusicVolume(Cue cue)
+        {
+            return ((Dictionary<string, float>)typeof(Cue).GetField("variables", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cue))["VolumeMusic"];
+        }
+
+        [Fact]
+        public void EachNewTrackKeepsTheChosenMusicVolumeAndStopsTheOldOne()
+        {
+            Cue title = null;
+            // Settings, Left twice to 60%, back to the main menu, then Single Player.
+            GameRunner.Run((game, frame) => { if (frame == 2) title = Music(); },
+                "Start", "_70", "Up", "Up", "Up", "A", "Left", "Left", "B", "_70", "A", "_3");
+            Cue level = Music();
+            Assert.Equal("01_smart_move", level.Name);
+            Assert.True(title.IsStopped);
+            Assert.Equal(-34.8f, MusicVolume(level), 3);
+
+            // When the track ends, the next one in the cycle plays at the same volume.
+            level.Stop(AudioStopOptions.Immediate);
+            Game1.AudioPlayer.Update();
+            Assert.Equal("01_smart_move", Music().Name);
+            Assert.NotSame(level, Music());
+            Assert.Equal(-34.8f, MusicVolume(Music()), 3);
         }
 
         [Fact]
