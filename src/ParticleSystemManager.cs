@@ -132,7 +132,7 @@ namespace Hexement
                                 i++;
                             }
                             catch (Exception)
-                            { }
+                            { i++; }
                         }
                         else
                         {
@@ -184,13 +184,16 @@ namespace Hexement
                 return false;
             }
 
-            for (int i = 0; i < _registeredSystems.Count; i++)
+            lock (syncLock)
             {
-
-                if (_registeredSystems[i].ID == id)
+                for (int i = 0; i < _registeredSystems.Count; i++)
                 {
-                    _registeredSystems.RemoveAt(i);
-                    return true;
+
+                    if (_registeredSystems[i].ID == id)
+                    {
+                        _registeredSystems.RemoveAt(i);
+                        return true;
+                    }
                 }
             }
 

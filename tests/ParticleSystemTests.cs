@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Xunit;
@@ -9,9 +10,14 @@ namespace Hexement.Tests
     {
         static readonly GameTime Frame = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.1), TimeSpan.Zero, TimeSpan.FromSeconds(0.1));
 
+        static ParticleSystem Load(string name)
+        {
+            return new ContentManager(new GameServiceContainer()) { RootDirectory = "Content" }.Load<ParticleSystem>(name);
+        }
+
         static ParticleSystem Splash()
         {
-            return new ContentManager(new GameServiceContainer()) { RootDirectory = "Content" }.Load<ParticleSystem>("PSys\\splashSystem");
+            return Load("PSys\\splashSystem");
         }
 
         [Fact]
@@ -51,7 +57,7 @@ namespace Hexement.Tests
         [Fact]
         public void LoopingSystemKeepsEmittingUntilItsLoopEnds()
         {
-            ParticleSystem system = new ContentManager(new GameServiceContainer()) { RootDirectory = "Content" }.Load<ParticleSystem>("PSys\\fireSystem_loop").Clone();
+            ParticleSystem system = Load("PSys\\fireSystem_loop").Clone();
             for (int i = 0; i < 100; i++)
                 system.Update(Frame);
             Assert.True(system.IsAlive);
@@ -61,6 +67,20 @@ namespace Hexement.Tests
             for (int i = 0; i < 20; i++)
                 system.Update(Frame);
             Assert.False(system.IsAlive);
+        }
+
+        [Fact]
+        public void ManagerStartsItsWorkerOnceAndTheWorkerBuildsTheVertices()
+        {
+            ParticleSystemManager manager = new ParticleSystemManager(new Game());
+            manager.Initialize();
+            ParticleSystem system = Load("PSys\\fireSystem_loop").Clone();
+            manager.AddParticleSystem(system);
+
+            // The next frame may come before the worker has run at all.
+            manager.Update(Frame);
+            manager.Update(Frame);
+            Assert.True(SpinWait.SpinUntil(() => system.particleCoords.Length > 0, 5000));
         }
 
         [Fact]
