@@ -165,6 +165,7 @@ namespace Hexement
             if (Transition != transform_to)
             {
                 Transition = transform_to;
+                TransitionFrom = Type;
                 // TransitionStart holds the duration in milliseconds, compared against the elapsed
                 // time gathered in UpdateTransform.
                 TransitionStart = duration;
@@ -181,7 +182,7 @@ namespace Hexement
         public void StartTransform(GamePieceType transform_from, GamePieceTransition transform_to, float duration)
         {
             // TransitionFrom is set here, and UpdateTransform commits only while Type still equals
-            // it. The first overload leaves TransitionFrom unchanged.
+            // it. The first overload sets it to the current Type.
             if (Type == transform_from && Transition != transform_to)
             {
                 Transition = transform_to;
@@ -245,6 +246,8 @@ namespace Hexement
             // transition has no case.
             TransitionElapsed = 0;
             TransitionStart = 0;
+            TransitionParent = null;
+            TransitionParentState = GamePieceType.None;
 
             switch (Transition)
             {

@@ -114,6 +114,11 @@ namespace Hexement.Tests
                 board.Terraform(Second);
             Assert.Equal(GamePieceType.Rock, fire.Type);
             Assert.Equal(1, fire.Height);
+
+            // A transition started without a type to start from starts from the cell's own type.
+            land.StartTransform(TerrainHexagon.GamePieceTransition.ToLand, 1000);
+            land.UpdateTransform(Second, null, board);
+            Assert.Equal(GamePieceType.Land, land.Type);
         }
 
         [Fact]
@@ -122,10 +127,16 @@ namespace Hexement.Tests
             GamePieces board = Board();
             TerrainHexagon trees = Cell(board, 10, 10, GamePieceType.TreesBase, 2, 0);
             board.SurroundingHexagons[10, 10, 0].WaterHeight = 1;
-            Cell(board, 11, 10, GamePieceType.Fire, 2, 0);
+            TerrainHexagon fire = Cell(board, 11, 10, GamePieceType.Fire, 2, 0);
             for (int i = 0; i < 7; i++)
                 board.Terraform(Second);
             Assert.Equal(GamePieceType.Fire, trees.Type);
+
+            // The fire that spread it cools to rock first; the burning trees still cool on time.
+            for (int i = 0; i < 20; i++)
+                board.Terraform(Second);
+            Assert.Equal(GamePieceType.Rock, fire.Type);
+            Assert.Equal(GamePieceType.Rock, trees.Type);
         }
 
         [Fact]
