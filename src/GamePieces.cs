@@ -1610,7 +1610,7 @@ namespace Hexement
                 for (int i = (hex.x - CurrentLevel.level_eq_size); i <= (hex.x + CurrentLevel.level_eq_size); i++)
                     for (int j = (hex.y - CurrentLevel.level_eq_size); j <= (hex.y + CurrentLevel.level_eq_size); j++)
                     {
-                        if (i > 0 && j > 0 && i < width && j < length && Pieces[i, j] != null)
+                        if (i >= 0 && j >= 0 && i < width && j < length && Pieces[i, j] != null)
                         {
                             if (Pieces[i, j].Active)
                             {
@@ -2195,6 +2195,8 @@ namespace Hexement
             fallingPiece.FallingPieceRotation += rotation;
             fallingPiece.FallingPieceBaseX += x;
             fallingPiece.FallingPieceBaseY += y;
+            fallingPiece.FallingPieceBaseX2 = Convert.ToSingle(fallingPiece.FallingPieceBaseX);
+            fallingPiece.FallingPieceBaseY2 = Convert.ToSingle(fallingPiece.FallingPieceBaseY);
             HighlightBelow(false);
             fallingPiece.FallingHexagons = TempPieces;
             HighlightBelow(true);

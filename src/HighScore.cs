@@ -38,11 +38,12 @@ namespace Hexement
             if (name == null)
                 name = "Windows Gamer";
             highscores.Add(new Highscore(score, name, hmode, htime));
-            // Sorting highest first puts the weakest entry last, and that entry is dropped next.
-            // Adding to a full list of 7 leaves 7.
+            // Sorting highest first puts the weakest entry last, and Sort drops what lies past
+            // the best 7. Adding to a full list of 7 leaves 7; a shorter list keeps every entry.
             Sort();
             // If the new score is the lowest, it is the entry removed.
-            highscores.Remove(highscores[highscores.Count - 1]);
+            if (highscores.Count > 7)
+                highscores.Remove(highscores[highscores.Count - 1]);
             Save();
         }
         /// <summary>
@@ -120,9 +121,8 @@ namespace Hexement
             //Keep the number of highscores to 7
             if (highscores.Count > 7)
             {
-                // With Count above 7, i starts above 6, so the loop condition is false at once and
-                // nothing is removed here.
-                for (int i = highscores.Count - 1; i <= 6; i--)
+                // Removes from the end down to index 7, leaving the best 7.
+                for (int i = highscores.Count - 1; i > 6; i--)
                 {
                     highscores.RemoveAt(i);
                 }
