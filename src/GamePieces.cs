@@ -1007,9 +1007,9 @@ namespace Hexement
             if (rotations <= 0)
                 rotations = 6 + rotations;
 
-            int rplus1, xminus1, yplus1, yminus1;
+            int xplus1, xminus1, yplus1, yminus1;
 
-            rplus1 = x + 1;
+            xplus1 = x + 1;
             xminus1 = x - 1;
             yplus1 = y + 1;
             yminus1 = y - 1;
@@ -1042,7 +1042,7 @@ namespace Hexement
                             i.y++;
                         }
                     }
-                    else if (i.x == rplus1)
+                    else if (i.x == xplus1)
                     {
                         if (i.y == y)
                             i.y--;

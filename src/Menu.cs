@@ -168,8 +168,8 @@ namespace Hexement
                 // firstnum 8.
                 if (Options.Length > MaxMenu)
                 {
-                    int name = (selection / MaxMenu);
-                    firstnum = name * MaxMenu;
+                    int page = (selection / MaxMenu);
+                    firstnum = page * MaxMenu;
                 }
 
                 for (int i = firstnum; i < firstnum + MaxMenu; i++)

@@ -65,12 +65,10 @@ namespace Hexement
                 // Each axis is drawn from Position minus Radius to Position plus Radius, so the
                 // area filled is a square box, not a disk.
                 float randx = (float)(Random.NextDouble() * (Radius*2) - Radius + Position.X);
-                // The second draw is offset by Position.Y and is stored as the X-Y-Z middle
-                // component below.
-                float randz = (float)(Random.NextDouble() * (Radius*2) - Radius + Position.Y);
-                float randy = (float)(Random.NextDouble() * (Radius*2) - Radius + Position.Z);
+                float randy = (float)(Random.NextDouble() * (Radius*2) - Radius + Position.Y);
+                float randz = (float)(Random.NextDouble() * (Radius*2) - Radius + Position.Z);
 
-                position = new Vector3(randx, randz, randy);
+                position = new Vector3(randx, randy, randz);
                 
             }
             // Height is forced to 20 whichever branch ran, so the vertical spread of both branches
