@@ -698,7 +698,7 @@ namespace Hexement
                 // spans -36..+9 units on the first frame of a 15-frame stomp and decays linearly
                 // to zero.
                 stompoffset = Convert.ToSingle(rnd.NextDouble()) - 0.8f;
-                stompoffset *= (float)(StompFrame *3);
+                stompoffset *= StompFrame *3;
                 StompFrame--;
             }
 
@@ -734,9 +734,9 @@ namespace Hexement
             // Shapes run 0..4, from Single to Ring, and the index wraps at both ends. Stepping up
             // from Ring gives Single and stepping down from Single gives Ring.
             FallingComponent.ComponentShape newshape = (FallingComponent.ComponentShape)(fallingPiece.FallingPieceShape + change);
-            if ((int)newshape > 4)
+            if (newshape > FallingComponent.ComponentShape.Ring)
                 newshape = FallingComponent.ComponentShape.Single;
-            if ((int)newshape < 0)
+            if (newshape < FallingComponent.ComponentShape.Single)
                 newshape = FallingComponent.ComponentShape.Ring;
 
             TerrainHexagon[] Hexagons = GenerateShape(newshape, fallingPiece.FallingPieceType, fallingPiece.FallingPieceBaseX, fallingPiece.FallingPieceBaseY, fallingPiece.FallingPieceRotation, null, fallingPiece.FallingPieceDistance);
@@ -1329,17 +1329,15 @@ namespace Hexement
                     {
                         TerrainHexagon Cur = SurroundingHexagons[i, j, k];
 
-                        TerrainHexagon Consider = null;
                         if (Cur != null)
                         {
 
-                            Consider = Cur;
                             if (Piece.WaterHeight > 0)
                             {
                                 hasWater++;
-                                if (Consider.Height + Consider.WaterHeight < Piece.Height + Piece.WaterHeight)
+                                if (Cur.Height + Cur.WaterHeight < Piece.Height + Piece.WaterHeight)
                                 {
-                                    list.Add(Consider);
+                                    list.Add(Cur);
                                 }
                             }
                         }
@@ -1506,13 +1504,10 @@ namespace Hexement
                     {
                         TerrainHexagon Cur = SurroundingHexagons[i, j, k];
 
-                        TerrainHexagon Consider = null;
                         if (Cur != null)
                         {
-                            Consider = null;
-                            Consider = Cur;
 
-                            if (Piece.WaterHeight >= 0.7f && Consider.WaterHeight >= 0.7f)
+                            if (Piece.WaterHeight >= 0.7f && Cur.WaterHeight >= 0.7f)
                             {
                                 Piece.FishFactor++;
                             }
@@ -1521,20 +1516,20 @@ namespace Hexement
                             // Fire spreads to neighbouring trees. The tree starts a 6000 ms
                             // transition to fire and gets a looping fire emitter.
                             if (Piece.Type == GamePieceType.Fire &&
-                                Consider.Type == GamePieceType.TreesBase)
+                                Cur.Type == GamePieceType.TreesBase)
                             {
-                                Consider.StartTransform(GamePieceType.TreesBase, GamePieceTransition.ToFire, 6000, Piece, GamePieceType.Fire);
+                                Cur.StartTransform(GamePieceType.TreesBase, GamePieceTransition.ToFire, 6000, Piece, GamePieceType.Fire);
                                 if (fireSystem != null)
                                 {
-                                    Consider.AttachedPSystem = fireSystem_loop.Clone();
-                                    Consider.AttachedPSystem.Transform = Consider.transform;
+                                    Cur.AttachedPSystem = fireSystem_loop.Clone();
+                                    Cur.AttachedPSystem.Transform = Cur.transform;
                                 }
                             }
 
                             // Only whole units of neighbouring water count. A neighbour with 1.9
                             // units adds 1, and one with 0.9 adds nothing.
-                            if (Consider.WaterHeight >= 1.0f)
-                                waterCount += (int)(Consider.WaterHeight);
+                            if (Cur.WaterHeight >= 1.0f)
+                                waterCount += (int)(Cur.WaterHeight);
 
                             // Counts the neighbours whose surface is at least level_eq_height
                             // below this cell. Cells with the most such drops become earthquake
@@ -2564,7 +2559,7 @@ namespace Hexement
                 {
                     TerrainHexagon Hexagon = Pieces[i, j];
                     //Check if it's null or has no piece in it to draw
-                    if (Hexagon != null && (int)Hexagon.Type != 0 && Hexagon.Active)
+                    if (Hexagon != null && Hexagon.Type != GamePieceType.None && Hexagon.Active)
                     {
                         Hexagon.Ter_rotation_matrix = GlobRotationMat;
 
@@ -2575,9 +2570,9 @@ namespace Hexement
                                 Hexagon.Type = GamePieceType.Fire;
                                 Hexagon.Initialize();
                                 if (Hexagon.Highlight)
-                                    highlightTransforms[4].Add(Hexagon.transform);
+                                    highlightTransforms[(int)GamePieceType.Fire].Add(Hexagon.transform);
                                 else
-                                    instanceTransforms[4].Add(Hexagon.transform);
+                                    instanceTransforms[(int)GamePieceType.Fire].Add(Hexagon.transform);
                                 Hexagon.Type = GamePieceType.Volcano;
                                 Hexagon.Initialize();
                                 break;
@@ -2585,9 +2580,9 @@ namespace Hexement
                                 Hexagon.Type = GamePieceType.Trees;
                                 Hexagon.Initialize();
                                 if (Hexagon.Highlight)
-                                    highlightTransforms[8].Add(Hexagon.transform);
+                                    highlightTransforms[(int)GamePieceType.Trees].Add(Hexagon.transform);
                                 else
-                                    instanceTransforms[8].Add(Hexagon.transform);
+                                    instanceTransforms[(int)GamePieceType.Trees].Add(Hexagon.transform);
                                 Hexagon.Type = GamePieceType.TreesBase;
                                 Hexagon.Initialize();
                                 break;
@@ -2597,9 +2592,9 @@ namespace Hexement
                         if (Hexagon.WaterHeight > 0)
                         {
                             if (Hexagon.Highlight)
-                                highlightTransforms[3].Add(Hexagon.WithoutTerrain * Matrix.CreateTranslation(0, Hexagon.WaterHeight * UnitHeight, 0) * Hexagon.Ter_rotation_matrix);
+                                highlightTransforms[(int)GamePieceType.Water].Add(Hexagon.WithoutTerrain * Matrix.CreateTranslation(0, Hexagon.WaterHeight * UnitHeight, 0) * Hexagon.Ter_rotation_matrix);
                             else
-                                instanceTransforms[3].Add(Hexagon.WithoutTerrain * Matrix.CreateTranslation(0, Hexagon.WaterHeight * UnitHeight, 0) * Hexagon.Ter_rotation_matrix);
+                                instanceTransforms[(int)GamePieceType.Water].Add(Hexagon.WithoutTerrain * Matrix.CreateTranslation(0, Hexagon.WaterHeight * UnitHeight, 0) * Hexagon.Ter_rotation_matrix);
                         }
 
                         //Turtle and fish time
@@ -2658,7 +2653,7 @@ namespace Hexement
             {
                 foreach (TerrainHexagon Hexagon in Temphex)
                 {
-                    if ((int)Hexagon.Type != 0 && Hexagon.Active)
+                    if (Hexagon.Type != GamePieceType.None && Hexagon.Active)
                     {
                         Hexagon.Ter_rotation_matrix = GlobRotationMat;
                         if (Hexagon.Highlight)
@@ -2739,7 +2734,7 @@ namespace Hexement
                         {
                             switch (index) //Special Cases for Specific Model Types, otherwise, default case
                             {
-                                case 3: //Water Model
+                                case (int)GamePieceType.Water: //Water Model
                                     // Water is the only instanced model drawn with alpha blending.
                                     // Blending is turned off again so later models draw opaque.
                                     graphics.RenderState.AlphaBlendEnable = true;
@@ -2752,11 +2747,11 @@ namespace Hexement
                                     graphics.RenderState.DestinationBlend = Blend.Zero;
                                     break;
 
-                                case 7: //Fire Model
+                                case (int)GamePieceType.Volcano: //Volcano Model
                                     Models[index].DrawInstances(Instance_list[index].ToArray(), cameraViewMatrix, cameraProjectionMatrix, AlphaDrawVal, Colors);
                                     break;
 
-                                case 8: //Tree Model
+                                case (int)GamePieceType.Trees: //Tree Model
                                     Models[index].DrawInstances(Instance_list[index].ToArray(), cameraViewMatrix, cameraProjectionMatrix, AlphaDrawVal, Colors);
                                     break;
 

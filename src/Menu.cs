@@ -238,7 +238,7 @@ namespace Hexement
                 spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
                 // Tutorial mode draws one full-screen page in place of the menu. The page is
                 // chosen with the shoulder buttons in UpdateMenu.
-                spriteBatch.Draw(TutorialPages[TutorialPage], new Rectangle(0, 0, 1280, 720), Color.White);
+                spriteBatch.Draw(TutorialPages[TutorialPage], new Rectangle(0, 0, width, height), Color.White);
                 spriteBatch.End();
             }
         }
