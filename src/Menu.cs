@@ -158,8 +158,8 @@ namespace Hexement
 
                 int x = 0;
                 int y = 0;
-                int width2 = 0;
-                int height2 = 0;
+                int blockWidth = 0;
+                int blockHeight = 0;
 
                 Hashtable hash = new Hashtable();
                 int firstnum = 0;
@@ -180,19 +180,19 @@ namespace Hexement
                         if (menuItem != null)
                         {
                             Vector2 Measurement = font.MeasureString(menuItem);
-                            height2 += (int)Measurement.Y;
+                            blockHeight += (int)Measurement.Y;
                             // Item widths keyed by index, so the second pass can center each row
                             // by its own width.
                             hash.Add(i, (int)Measurement.X);
-                            if (Measurement.X > width2)
-                                width2 = (int)Measurement.X;
+                            if (Measurement.X > blockWidth)
+                                blockWidth = (int)Measurement.X;
                         }
                     }
 
                 }
-                x = this.width / 2 - width2 / 2;
+                x = this.width / 2 - blockWidth / 2;
                 // Block is centered vertically, then pushed 50 pixels down.
-                y = 50 + this.height / 2 - height2 / 2;
+                y = 50 + this.height / 2 - blockHeight / 2;
                 spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
 
                 for (int i = firstnum; i < firstnum + MaxMenu; i++)
@@ -216,11 +216,11 @@ namespace Hexement
                         // short last page spreads its rows over the same block height.
                         if (Options.Length - firstnum < MaxMenu)
                         {
-                            y += height2 / (Options.Length - firstnum);
+                            y += blockHeight / (Options.Length - firstnum);
                         }
                         else
                         {
-                            y += height2 / MaxMenu;
+                            y += blockHeight / MaxMenu;
                         }
                     }
                 }
