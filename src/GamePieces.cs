@@ -74,7 +74,7 @@ namespace Hexement
         public float AirProduction = 0;
         public float HeldWater = 0;
         /// <summary>
-        /// Reset in UpdateScore but never read in the shown code.
+        /// Reset in UpdateScore but never read.
         /// </summary>
         private int ScoreUpdateCounter = 0; //Counter to see how often to update the bonuses over the cannon total
         public long Score = 0;//Variable to hold the amount of points that will go towards the cannon
@@ -115,7 +115,7 @@ namespace Hexement
         private InstancedModel Bracket; //model for the warning brackets in the four corners of the field when tilt is high.
         private Matrix[] BracketMatrix = new Matrix[4]; //Matrices used for display.
         /// <summary>
-        /// Only index 0 of this array and the next two is ever assigned.
+        /// This array and the next two are never assigned.
         /// </summary>
         private Matrix[] BracketMatrix2 = new Matrix[4]; //The first index is used. Matrices used for display.
         private Matrix[] BracketMatrix3 = new Matrix[4]; //The first index is used. Matrices used for display.
@@ -485,8 +485,7 @@ namespace Hexement
             turtleTransforms = new List<Matrix>();
             fishTransforms = new List<Matrix>();
             rockTransforms = new List<Matrix>();
-            int i;
-            for (i = 0; i < ModelCount; i++)
+            for (int i = 0; i < ModelCount; i++)
             {
                 instanceTransforms[i] = new List<Matrix>();
                 highlightTransforms[i] = new List<Matrix>();
@@ -530,10 +529,10 @@ namespace Hexement
             }
 
             //Load the models needed for the instancing references
-            for (int i2 = 0; i2 < Pieces[0, 0].GamePieceModel.Length; i2++)
+            for (int i = 0; i < Pieces[0, 0].GamePieceModel.Length; i++)
             {
-                if (Pieces[0, 0].GamePieceModel[i2] != null)
-                    Models[i2] = content.Load<InstancedModel>(Pieces[0, 0].GamePieceModel[i2]);
+                if (Pieces[0, 0].GamePieceModel[i] != null)
+                    Models[i] = content.Load<InstancedModel>(Pieces[0, 0].GamePieceModel[i]);
             }
 
 
@@ -826,10 +825,10 @@ namespace Hexement
                     // Converts the staggered grid coordinate to a horizontal position, because
                     // each row is shifted half a cell. This matches hpos in UpdateTerrain.
                     xpos += ypos / 2;
-                    Vector2 Test = new Vector2(xpos, ypos) * (Hexagon.Height + Hexagon.WaterHeight);
+                    Vector2 CellTilt = new Vector2(xpos, ypos) * (Hexagon.Height + Hexagon.WaterHeight);
                     // The sign is reversed so that the board rotates down toward the heavy side.
-                    Test = -Test; //reverses vector
-                    Tilt_Vector += Test* 2;
+                    CellTilt = -CellTilt; //reverses vector
+                    Tilt_Vector += CellTilt* 2;
                     
 
                 }
@@ -1165,12 +1164,12 @@ namespace Hexement
             //Place in array until not touching anything
             retVal.FallingHexagons = null;
             //Generate a Position
-            int tempret = 1;
+            int placement = 1;
 
             // Keeps trying until TestHexagons returns 0. A result of 1 (off the hexagon) picks a
             // new random position. A result of 2 (hits terrain) also raises the start height by 5
             // each time.
-            while (tempret > 0)
+            while (placement > 0)
             {
                 if (!ScenarioBuilder)
                 {
@@ -1186,11 +1185,11 @@ namespace Hexement
                     retVal.FallingPieceRotation = Game1.Rand.Next(0, 5);
                 }
 
-                if (tempret == 2)
+                if (placement == 2)
                     retVal.FallingPieceDistanceStart += 5;
                 retVal.FallingPieceDistance = retVal.FallingPieceDistanceStart;
                 retVal.FallingHexagons = GenerateShape(retVal.FallingPieceShape, retVal.FallingPieceType, retVal.FallingPieceBaseX, retVal.FallingPieceBaseY, retVal.FallingPieceRotation, null, retVal.FallingPieceDistance);
-                tempret = TestHexagons(retVal.FallingHexagons, retVal.FallingPieceDistance);
+                placement = TestHexagons(retVal.FallingHexagons, retVal.FallingPieceDistance);
             }
 
             return retVal;
@@ -1235,16 +1234,16 @@ namespace Hexement
                         // clears the terrain.
                         nextfallingPiece = newfallingPiece;
 
-                        int tempret = 1;
-                        while (tempret > 0)
+                        int placement = 1;
+                        while (placement > 0)
                         {
                             
 
-                            if (tempret == 2)
+                            if (placement == 2)
                                 newfallingPiece.FallingPieceDistanceStart += 5;
                             newfallingPiece.FallingPieceDistance = newfallingPiece.FallingPieceDistanceStart;
                             newfallingPiece.FallingHexagons = GenerateShape(newfallingPiece.FallingPieceShape, newfallingPiece.FallingPieceType, newfallingPiece.FallingPieceBaseX, newfallingPiece.FallingPieceBaseY, newfallingPiece.FallingPieceRotation, null, newfallingPiece.FallingPieceDistance);
-                            tempret = TestHexagons(newfallingPiece.FallingHexagons, newfallingPiece.FallingPieceDistance);
+                            placement = TestHexagons(newfallingPiece.FallingHexagons, newfallingPiece.FallingPieceDistance);
                         }
                     }
                 }
@@ -1640,21 +1639,21 @@ namespace Hexement
                                         Pieces[i, j].Type = GamePieceType.Land;
                                         break;
                                 }
-                                float avg = Pieces[i, j].Height;
-                                int indx = 1;
+                                float total = Pieces[i, j].Height;
+                                int count = 1;
                                 for (int k = 0; k < 6; k++)
                                 {
                                     TempHex = SurroundingHexagons[i, j, k];
                                     if (TempHex != null)
                                     {
-                                        avg += TempHex.Height;
-                                        indx++;
+                                        total += TempHex.Height;
+                                        count++;
                                     }
                                 }
                                 // The average plus 0.1 is rounded by Convert.ToInt32, which rounds
                                 // halves to even. An average of 2.4 becomes 2.5 and then 2, while
                                 // 3.4 becomes 3.5 and then 4. A result of 1 makes the cell Rock.
-                                Pieces[i, j].Height = Convert.ToSingle(Convert.ToInt32(avg / indx + .1f));
+                                Pieces[i, j].Height = Convert.ToSingle(Convert.ToInt32(total / count + .1f));
                                 if (Pieces[i, j].Height == 1)
                                     Pieces[i, j].Type = GamePieceType.Rock;
                                 Pieces[i, j].Initialize();
@@ -2669,7 +2668,7 @@ namespace Hexement
                 }
             }
             //Draw the rest of the instanced stuff
-            int[] TheLoop = { 0, 1, 2, 4, 5, 8, 6, 7, 3 };
+            int[] DrawOrder = { 0, 1, 2, 4, 5, 8, 6, 7, 3 };
 
             graphics.RenderState.AlphaBlendEnable = false;
             graphics.RenderState.SourceBlend = Blend.One;
@@ -2692,7 +2691,7 @@ namespace Hexement
                 // hills under fires, and fires under smoke, especially transparent water mesh under the black tiles.
                 for (int i = 1; i < ModelCount; i++)
                 {
-                    int index = TheLoop[i];
+                    int index = DrawOrder[i];
 
                     Instance_list = null; //Reset Instance Array from last time
                     AlphaDrawVal = 0.5f;  //Reset AlphaDrawVal = 0.5f
