@@ -26,7 +26,7 @@ namespace Hexement
         public CameraPosition cameraPosition = CameraPosition.Front;
         private int PreviousStateCount;
         /// <summary>
-        /// Lock is not used by any member shown here. Only TimeLock guards shared data.
+        /// Lock is never used. Only TimeLock guards shared data.
         /// </summary>
         private object Lock;
         private object TimeLock;

@@ -159,8 +159,7 @@ namespace Hexement
                 }
                 else
                 {
-                    string xmlpath = "HighScores.xml";
-                    File.Copy(xmlpath, filepath);
+                    File.Copy("HighScores.xml", filepath);
                     scoreFileFS = File.Open(filepath, FileMode.Open, FileAccess.Read);
                 }
 
